@@ -1,0 +1,9 @@
+namespace HP.UIShell.Contracts
+{
+    /// <summary>
+    /// The root model that the bootstrapper shows.
+    /// </summary>
+    public interface IShell
+    {
+    }
+}
