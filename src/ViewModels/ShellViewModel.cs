@@ -111,7 +111,7 @@ namespace HP.UIShell.ViewModels
             NotifyOfPropertyChange<IScreen>(() => OverlayView);
 
             // Add the rest of the views
-            Items.AddRange(m_views.SkipWhile(a => a.GetType().Equals(typeof(DialogViewModel))));
+            Items.AddRange(m_views.Where(a => !a.GetType().Equals(typeof(DialogViewModel))));
             if (Items == null) return;
 
             // Only activates screens when at least one was imported; Start runs either way.
