@@ -14,13 +14,13 @@ namespace HP.UIShell.Views
         private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
             TextBox txtBox = (TextBox)sender;
-            int termCursorPosition = txtBox.CaretIndex;
+            int caretIndex = txtBox.CaretIndex;
             // Every ordinary space becomes a no-break space (U+00A0); SendPassword and
             // SendPassphrase swap them back before use.
             txtBox.Text = txtBox.Text.Replace(' ', '\u00A0'); 
             // Assigning Text moves the caret, so the saved index is put back to keep typing in
             // place; the replacement never changes the length.
-            txtBox.CaretIndex = termCursorPosition;
+            txtBox.CaretIndex = caretIndex;
         }
     }
 }
